@@ -60,7 +60,7 @@ internal unsafe partial class Module1
 	/// <summary>The one module state; the current app is at 4.</summary>
 	internal static void* AfxGetModuleState()
 	{
-		lock (endedGdiplusTokens)
+		lock (exitFunctions)
 		{
 			if (moduleState == 0)
 			{
