@@ -1423,7 +1423,7 @@ internal partial class Module1
 	{
 		const int num = 534;
 		int result;
-		if (int.MaxValue - tLeft < tRight)
+		if (tLeft >= 0 ? int.MaxValue - tLeft < tRight : int.MinValue - tLeft > tRight)
 		{
 			int num2;
 			if (num <= 0)

@@ -143,6 +143,9 @@ public unsafe class ValueTests
 		Assert.Equal(9, i);
 		Assert.Equal(0, Module1.AtlAddInt(&i, int.MaxValue - 1, 1));
 		Assert.Equal(int.MaxValue, i);
+		Assert.Equal(ArithmeticOverflow, Module1.AtlAddInt(&i, int.MinValue, -1));
+		Assert.Equal(0, Module1.AtlAddInt(&i, -1, 5));
+		Assert.Equal(4, i);
 
 		Assert.Equal(new[] { 16, 16, 0, 24 }, new[] { 13, 16, 0, 17 }.Select(n => Module1.AlignUp(n, 8)));
 	}
