@@ -26,31 +26,13 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool StringGreaterOrEqual(ca* str1, sbyte* psz2)
 	{
-		uint num;
-		if (bkm(str1, psz2) >= 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		return num != 0;
+		return bkm(str1, psz2) >= 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool StringLessOrEqual(ca* str1, sbyte* psz2)
 	{
-		uint num;
-		if (bkm(str1, psz2) <= 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		return num != 0;
+		return bkm(str1, psz2) <= 0;
 	}
 
 	/// <summary>
@@ -359,48 +341,17 @@ internal partial class Module1
 	internal static unsafe CComBSTR* BstrCopyConstruct(CComBSTR* b, CComBSTR* src)
 	{
 		*(int*)b = (int)BstrCopy(src);
-		uint num;
-		if (*(int*)src == 0)
+		if (*(int*)src != 0 && *(int*)b == 0)
 		{
-			num = 1;
+			AtlThrow(-2147024882);
 		}
-		else
-		{
-			num = 0;
-		}
-		if (num == 0)
-		{
-			uint num2;
-			if (*(int*)b == 0)
-			{
-				num2 = 1;
-			}
-			else
-			{
-				num2 = 0;
-			}
-			if (num2 != 0)
-			{
-				AtlThrow(-2147024882);
-			}
-		}
-		CComBSTR* result = b;
-		return result;
+		return b;
 	}
 
 	internal static unsafe char* BstrCopy(CComBSTR* b)
 	{
-		uint num;
-		if (*(int*)b == 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
 		char* result;
-		if (num != 0)
+		if (*(int*)b == 0)
 		{
 			result = null;
 		}
@@ -420,16 +371,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool BstrIsNull(CComBSTR* b)
 	{
-		uint num;
-		if (*(int*)b == 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		return num != 0;
+		return *(int*)b == 0;
 	}
 
 	/// <summary>
@@ -532,17 +474,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe int ArchiveIsStoring(CArchive* b)
 	{
-		int num;
-		if ((*(int*)((nint)b + 24) & 1) == 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		int result = num;
-		return result;
+		return (*(int*)((nint)b + 24) & 1) == 0 ? 1 : 0;
 	}
 
 	[SpecialName]
@@ -1465,17 +1397,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ListAddTailList(kb* b, kb* pNewList)
 	{
-		uint num;
-		if (pNewList != null)
-		{
-			num = 1u;
-		}
-		else
-		{
-			num = 0u;
-		}
-		uint num3 = num;
-		if (num3 == 0)
+		if (pNewList == null)
 		{
 			AfxThrowInvalidArgException();
 		}
