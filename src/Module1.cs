@@ -18,9 +18,7 @@ internal partial class Module1
 
 	internal static unsafe void* ObjectNew(uint nSize)
 	{
-		void* num = @new(nSize);
-		void* result = num;
-		return result;
+		return @new(nSize);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -93,8 +91,7 @@ internal partial class Module1
 		{
 			num = (x & 65535) | 0x70000 | 2147483648u;
 		}
-		int result = (int)num;
-		return result;
+		return (int)num;
 	}
 
 	internal static unsafe int AtlMultiply(uint* piResult, uint iLeft, uint iRight)
@@ -254,7 +251,7 @@ internal partial class Module1
 	/// </summary>
 	internal static void AtlThrow(int hr)
 	{
-		if ((hr == -2147024882))
+		if (hr == -2147024882)
 		{
 			AfxThrowMemoryException();
 		}
@@ -269,7 +266,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe CComCriticalSection* CriticalSectionConstruct(CComCriticalSection* b)
 	{
-		memset((void*)b, 0, 24u);
+		memset(b, 0, 24u);
 		return b;
 	}
 
@@ -327,7 +324,7 @@ internal partial class Module1
 		// Freeing null is skipped. HeapFree's result is ignored.
 		if (p != null)
 		{
-			int num = HeapFree((HANDLE*)(*(int*)((int)b + 4)), 0u, p);
+			HeapFree((HANDLE*)(*(int*)((int)b + 4)), 0u, p);
 		}
 	}
 
@@ -521,11 +518,9 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void* HandleDetach(CHandle* b)
 	{
-		void* result;
-		void* num = (void*)(*(int*)b);
+		void* h = (void*)(*(int*)b);
 		*(int*)b = 0;
-		result = num;
-		return result;
+		return h;
 	}
 
 	internal static unsafe CAtlReleaseManagedClassFactories* ReleaseClassFactoriesConstruct(CAtlReleaseManagedClassFactories* b)
@@ -563,13 +558,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe HKEY__* RegKeyDetach(CRegKey* b)
 	{
-		HKEY__* result;
-		HKEY__* num = (HKEY__*)(*(int*)b);
+		HKEY__* hKey = (HKEY__*)(*(int*)b);
 		*(int*)b = 0;
 		*(int*)((nint)b + 4) = 0;
 		*(int*)((nint)b + 8) = 0;
-		result = num;
-		return result;
+		return hKey;
 	}
 
 	/// <summary>
@@ -601,8 +594,7 @@ internal partial class Module1
 		else
 		{
 			*(int*)((nint)pWinModule + 28) = 0;
-			int num = CriticalSectionInit((CComCriticalSection*)((nint)pWinModule + 4));
-			result = num;
+			result = CriticalSectionInit((CComCriticalSection*)((nint)pWinModule + 4));
 		}
 		return result;
 	}
@@ -621,8 +613,7 @@ internal partial class Module1
 
 	internal static unsafe void* StringMgrInitializerAddress(ATLImplementationDetails.CAtlStringMgrStaticInitializer* b)
 	{
-		void* result = (void*)b;
-		return result;
+		return b;
 	}
 
 	internal static unsafe void InitializeStringMgr()
@@ -691,17 +682,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe Status GraphicsPathSetStatus(GraphicsPath* b, Status status)
 	{
-		Status result;
-		if ((int)status != 0)
+		if (status != Status.Ok)
 		{
 			*(int*)((nint)b + 4) = (int)status;
-			result = status;
 		}
-		else
-		{
-			result = status;
-		}
-		return result;
+		return status;
 	}
 
 	internal static unsafe ATLImplementationDetails.CImageStaticInitializer* ImageInitializerConstruct(ATLImplementationDetails.CImageStaticInitializer* b)
