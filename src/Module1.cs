@@ -831,18 +831,18 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal static unsafe fc* ContainerBaseCopy(fc* b, fc* A_0)
+	internal static unsafe fc* ContainerBaseCopy(fc* b, fc* source)
 	{
 		return b;
 	}
 
-	internal static unsafe IBlockLogger* BlockLoggerCopyConstruct(IBlockLogger* b, IBlockLogger* A_0)
+	internal static unsafe IBlockLogger* BlockLoggerCopyConstruct(IBlockLogger* b, IBlockLogger* source)
 	{
 		IBlockLogger* result = b;
 		return result;
 	}
 
-	internal static unsafe IBlockLogger* BlockLoggerAssign(IBlockLogger* b, IBlockLogger* A_0)
+	internal static unsafe IBlockLogger* BlockLoggerAssign(IBlockLogger* b, IBlockLogger* source)
 	{
 		IBlockLogger* result = b;
 		return result;
@@ -1119,7 +1119,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe CTabellRutiner* TableCopy(CTabellRutiner* b, CTabellRutiner* A_0)
+	internal static unsafe CTabellRutiner* TableCopy(CTabellRutiner* b, CTabellRutiner* source)
 	{
 		CTabellRutiner* result = b;
 		return result;
